@@ -19,6 +19,7 @@ public class ExpenseMange : System.Web.UI.Page, System.Web.SessionState.IRequire
 
     CDBUtil dbUtil = new CDBUtil();
     MySqlConnection conn = new MySqlConnection();
+    static readonly object addCategoryLock = new object();
 
     protected void Page_Load(object sender, EventArgs e)
     {
@@ -142,22 +143,24 @@ public class ExpenseMange : System.Web.UI.Page, System.Web.SessionState.IRequire
 
     protected void btnExpenseCat_Click(object sender, EventArgs e)
     {
-        // An empty box adds nothing; a name of only spaces passes this check and is stored trimmed
-        // to empty.
-        if (txtExpenseCatName.Text != "")
+        // An empty box, or one of only spaces, adds nothing.
+        if (txtExpenseCatName.Text.Trim() != "")
         {
-            // The ID is read and then inserted in two separate commands, so two concurrent adds
-            // can compute the same ID.
-            int iMaxCatId = GetMaxCategoryID();
+            // The ID is read and then inserted in two separate commands, so adds take turns here
+            // and two concurrent adds can't compute the same ID.
+            lock (addCategoryLock)
+            {
+                int iMaxCatId = GetMaxCategoryID();
 
-            // The positional VALUES list depends on the table's column order, with the two
-            // trailing zeros filling the remaining columns; Deleted must come out as 0 for the row
-            // to be listed.
-            string sql = "INSERT INTO expensecategory \n  VALUES (" + iMaxCatId + ", @CatName, 0, 0)";
+                // The positional VALUES list depends on the table's column order, with the two
+                // trailing zeros filling the remaining columns; Deleted must come out as 0 for the row
+                // to be listed.
+                string sql = "INSERT INTO expensecategory \n  VALUES (" + iMaxCatId + ", @CatName, 0, 0)";
 
-            MySqlCommand comm = new MySqlCommand(sql, conn);
-            comm.Parameters.AddWithValue("@CatName", txtExpenseCatName.Text.Trim());
-            comm.ExecuteNonQuery();
+                MySqlCommand comm = new MySqlCommand(sql, conn);
+                comm.Parameters.AddWithValue("@CatName", txtExpenseCatName.Text.Trim());
+                comm.ExecuteNonQuery();
+            }
         }
 
         txtExpenseCatName.Text = "";
