@@ -24,7 +24,6 @@ for f in run/fastcgi.pid run/nginx.pid; do
     [ -f "$f" ] && kill "$(cat "$f")" 2>/dev/null || true
 done
 sleep 1
-export MONO_IOMAP=all
 nohup fastcgi-mono-server4 /applications=/:"$top/web" /socket=tcp:127.0.0.1:9000 > run/fastcgi.log 2>&1 &
 echo $! > run/fastcgi.pid
 cat > run/nginx.conf <<CONF
