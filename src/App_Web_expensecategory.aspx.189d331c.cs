@@ -31,6 +31,7 @@ public class ExpenseMange : System.Web.UI.Page, System.Web.SessionState.IRequire
             }
             catch
             {
+                throw;
             }
 
             // Delete and rename run before the table is built so the listing rendered on this
