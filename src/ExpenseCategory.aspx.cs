@@ -25,14 +25,7 @@ public class ExpenseMange : System.Web.UI.Page, System.Web.SessionState.IRequire
     {
         if (Session["StaffID"] != null)
         {
-            try
-            {
-                conn = dbUtil.EstablishConnection();
-            }
-            catch
-            {
-                throw;
-            }
+            conn = dbUtil.EstablishConnection();
 
             // Delete and rename run before the table is built so the listing rendered on this
             // request already reflects the change.
